@@ -1,3 +1,4 @@
+using WELVAVEX.AccesoDatos;
 using WELVAVEX.AccesoTablas;
 using WELVAVEX.Mensajes;
 using System;

@@ -1,3 +1,4 @@
+using WELVAVEX.AccesoDatos;
 using WELVAVEX.AccesoTablas;
 using WELVAVEX.Mensajes;
 using System;
@@ -235,7 +236,7 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                TRegCierres Reg = new TRegCierres();
+                TRegCXPCierres Reg = new TRegCXPCierres();
 
                 TQuery MyQuery = new TQuery(_Transaccion.Conexion);
                 MyQuery.Selected(new TMax(new TField("A", "fecha"), "fecha"));

@@ -1,3 +1,4 @@
+using WELVAVEX.AccesoDatos;
 using WELVAVEX.AccesoTablas;
 using WELVAVEX.Mensajes;
 using System;
@@ -27,7 +28,24 @@ namespace WELVAVEX.CuentasPorPagar
                 bool Result = true;
 
                 TUpdate Query = new TUpdate(_Transaccion.Conexion);
-                Query.Table = "CXP_Proveedores";
+                Query.Table = "cxp_Facturas";
+                Query.SetValue("Empresa", new TValue(Cols.Empresa));
+                Query.SetValue("Num_Factura", new TValue(Cols.NumFactura));
+                Query.SetValue("Proveedor", new TValue(Cols.Proveedor));
+                Query.SetValue("Fecha", new TValue(Cols.Fecha));
+                Query.SetValue("Fecha_Vencimiento", new TValue(Cols.Fecha));
+                Query.SetValue("Monto", new TValue(Cols.Monto));
+                Query.SetValue("Saldo", new TValue(Cols.Saldo));
+                Query.SetValue("Moneda", new TValue(Cols.Moneda));
+                Query.SetValue("Concepto", new TValue(Cols.Concepto));
+                Query.SetValue("Sucursal", new TValue(Cols.Sucursal));
+                Query.SetValue("SubTotal", new TValue(Cols.SubTotal));
+                Query.SetValue("Descuento", new TValue(Cols.Descuento));
+                Query.SetValue("ImpuestoV", new TValue(Cols.ImpVentas));
+                Query.SetValue("Orden_id", new TValue(Cols.Orden));
+                Query.SetValue("Boleta_id", new TValue(Cols.Boleta));
+                Query.SetValue("Prov_Numero_Serie", new TValue(Cols.Serie));
+                Query.SetValue("Prov_Numero_Resolucion", new TValue(Cols.Resolucion));
                 Query.Where(new TField("ID"), TCondition.EQ, new TValue(Cols.ID));
 
                 if (!Query.Execute())
@@ -81,9 +99,18 @@ namespace WELVAVEX.CuentasPorPagar
                 TQuery MyQuery = new TQuery(_Transaccion.Conexion);
                 MyQuery.Selected(new TField("A", "ID"));
                 MyQuery.Selected(new TField("A", "Empresa"));
-                MyQuery.Selected(new TField("A", "Codigo"));
+                MyQuery.Selected(new TField("A", "Num_Factura"));
+                MyQuery.Selected(new TField("A", "Proveedor"));
+                MyQuery.Selected(new TField("A", "Orden_id"));
+                MyQuery.Selected(new TField("A", "Boleta_id"));
+                MyQuery.Selected(new TField("A", "Sucursal"));
+                MyQuery.Selected(new TField("A", "Concepto"));
+                MyQuery.Selected(new TField("A", "SubTotal"));
+                MyQuery.Selected(new TField("A", "Descuento"));
+                MyQuery.Selected(new TField("A", "ImpuestoV"));
+                MyQuery.Selected(new TField("A", "Saldo"));
 
-                MyQuery.From(new TFrom("CXP_Proveedores", "A", true));
+                MyQuery.From(new TFrom("cxp_Facturas", "A", true));
                 MyQuery.Where(new TField("A", "ID"), TCondition.EQ, new TValue(Cols.ID));
 
                 if (MyQuery.Open())
