@@ -100,7 +100,7 @@ CREATE TABLE cxp_Notas (
     PRIMARY KEY (Empresa, ID)
 );
 
--- Contadores de cada empresa (FACTURA, NOTA): los crea quien configura la empresa.
+-- Contadores de cada empresa (FACTURA, NOTA): el primer Guardar crea el que falta.
 CREATE TABLE cxp_Contadores (
     Empresa INT NOT NULL,
     Nombre VARCHAR(20) NOT NULL,

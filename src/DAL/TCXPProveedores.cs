@@ -320,6 +320,7 @@ namespace WELVAVEX.CuentasPorPagar
         }
         private void Record_Load_List()
         {
+            this.ColsList.Clear();
             foreach (DataRow row in this._Data.Tables[0].Rows)
             {
                 TRegCXPProveedores Cols = new TRegCXPProveedores();
@@ -379,7 +380,6 @@ namespace WELVAVEX.CuentasPorPagar
             TQuery _Tabla = new TQuery(this._Transaccion.Conexion);
             _Tabla.Selected(new TMax(new TField("A", "Identidad"), "Maximo"));
             _Tabla.From(new TFrom("CXP_Proveedores", "A", true));
-            _Tabla.Where(new TField("A", "ID"), OperadoresFiltros.Igual, new TValue(this.Cols.ID));
             if (_Tabla.Open())
             {
                 if (_Tabla.Data.Rows[0].IsNull("Maximo"))

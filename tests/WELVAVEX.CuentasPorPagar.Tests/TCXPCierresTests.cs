@@ -81,7 +81,9 @@ namespace WELVAVEX.CuentasPorPagar.Tests
             Guardar(33, Noviembre, "CXP");
             Guardar(33, Noviembre, "BAN");
 
-            Assert.Equal(3, Listar(new ParamFilter { Empresa = 33 }).Count);
+            TCXPCierres _tabla = new TCXPCierres(new Acceso_Generico());
+            Assert.True(_tabla.Listar(new ParamFilter { Empresa = 33 }) && _tabla.Listar(new ParamFilter { Empresa = 33 }));
+            Assert.Equal(3, _tabla.ColsList.Count);
             Assert.Equal(2, Listar(new ParamFilter { Empresa = 33, Fecha = Noviembre }).Count);
             Assert.Equal(Octubre, Assert.Single(Listar(new ParamFilter { Empresa = 33, Tipo = "CXP", Fecha = Octubre })).Fecha);
             Assert.Equal("BAN", Assert.Single(Listar(new ParamFilter { Empresa = 33, Tipo = "BAN" })).Tipo);
@@ -110,8 +112,9 @@ namespace WELVAVEX.CuentasPorPagar.Tests
         [Fact]
         public void Next_Identity_da_consecutivos_seguidos()
         {
-            Int32 _primero = new TCXPCierres(new Acceso_Generico()).Next_Identity();
-            Int32 _segundo = new TCXPCierres(new Acceso_Generico()).Next_Identity();
+            TCXPCierres _tabla = new TCXPCierres(new Acceso_Generico());
+            Int32 _primero = _tabla.Next_Identity();
+            Int32 _segundo = _tabla.Next_Identity();
             Assert.True(_primero > 0);
             Assert.Equal(_primero + 1, _segundo);
         }

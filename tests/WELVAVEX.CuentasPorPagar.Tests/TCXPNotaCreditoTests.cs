@@ -39,9 +39,10 @@ namespace WELVAVEX.CuentasPorPagar.Tests
             return _nota;
         }
 
-        private static Decimal SaldoFactura(Int32 pId)
+        private static Decimal SaldoFactura(Int32 pEmpresa, Int32 pId)
         {
             TCXPFactura _factura = new TCXPFactura(new Acceso_Generico());
+            _factura.Cols.Empresa = pEmpresa;
             _factura.Cols.ID = pId;
             Assert.True(_factura.ListKey(), _factura.MsgError);
             return _factura.Cols.Saldo;
@@ -65,7 +66,7 @@ namespace WELVAVEX.CuentasPorPagar.Tests
 
             Assert.Equal(4000, Guardar(_conexion, 40, false, 120m).Cols.ID);
 
-            Assert.Equal(380m, SaldoFactura(_factura.Cols.ID));
+            Assert.Equal(380m, SaldoFactura(40, _factura.Cols.ID));
             Assert.Equal(0m, Leer("cxp_Notas", "Saldo", 40).Rows[0].Field<Decimal>("Saldo"));
             Assert.Equal("F-40", Leer("Cxp_Deta_Doc_Aplicar", "NumeroDoc", 40).Rows[0].Field<String>("NumeroDoc"));
         }
@@ -78,10 +79,13 @@ namespace WELVAVEX.CuentasPorPagar.Tests
 
             Assert.Equal(4100, Guardar(_conexion, 41, true, 80m).Cols.ID);
 
-            Assert.Equal(500m, SaldoFactura(_factura.Cols.ID));
+            Assert.Equal(500m, SaldoFactura(41, _factura.Cols.ID));
             DataRow _nota = Leer("cxp_Notas", "Saldo", 41).Rows[0];
             Assert.Equal(80m, _nota.Field<Decimal>("Saldo"));
             Assert.Equal(0, Leer("Cxp_Deta_Doc_Aplicar", "NumeroDoc", 41).Rows.Count);
+
+            Assert.Equal(1, Guardar(new Acceso_Generico(), 42, true, 80m).Cols.ID);
+            Assert.Equal(2, Guardar(new Acceso_Generico(), 42, true, 80m).Cols.ID);
         }
     }
 }

@@ -105,32 +105,28 @@ namespace WELVAVEX.CuentasPorPagar.Tests
             Guardar(112, 11, "Beta", "1-2");
             Guardar(113, 12, "Alfa", "1-3");
 
-            Assert.Equal(2, Listar(new ParamFilter { Empresa = 11 }).Count);
+            TCXPProveedores _tabla = new TCXPProveedores(new Acceso_Generico());
+            Assert.True(_tabla.Listar(new ParamFilter { Empresa = 11 }) && _tabla.Listar(new ParamFilter { Empresa = 11 }));
+            Assert.Equal(2, _tabla.ColsList.Count);
             Assert.Equal(111, Assert.Single(Listar(new ParamFilter { Empresa = 11, Nombre = "Alfa" })).ID);
             Assert.Equal(113, Assert.Single(Listar(new ParamFilter { Cedula = "1-3" })).ID);
             Assert.Equal("Beta", Assert.Single(Listar(new ParamFilter { Id = 112 })).Nombre);
 
-            TCXPProveedores _tabla = new TCXPProveedores(new Acceso_Generico());
             Assert.False(_tabla.Listar(new ParamFilter { Empresa = 12, Nombre = "Beta" }));
             Assert.Equal("No hay datos por mostrar", _tabla.MsgError);
         }
 
         [Fact]
-        public void Next_Identity_es_la_identidad_mas_uno_o_uno()
+        public void Next_Identity_es_la_identidad_mas_alta_de_la_tabla_mas_uno()
         {
             Guardar(121, 10, "Primero", "2-1");
-            Guardar(122, 10, "Segundo", "2-2");
-            TCXPProveedores _primero = new TCXPProveedores(new Acceso_Generico());
-            _primero.Cols.ID = 121;
-            TCXPProveedores _segundo = new TCXPProveedores(new Acceso_Generico());
-            _segundo.Cols.ID = 122;
-            TCXPProveedores _ninguno = new TCXPProveedores(new Acceso_Generico());
-            _ninguno.Cols.ID = 999999;
+            TCXPProveedores _nuevo = new TCXPProveedores(new Acceso_Generico());
+            _nuevo.Cols.ID = 999999;
 
-            Int64 _siguiente = _primero.Next_Identity();
+            Int64 _siguiente = _nuevo.Next_Identity();
             Assert.True(_siguiente > 1);
-            Assert.Equal(_siguiente + 1, _segundo.Next_Identity());
-            Assert.Equal(1, _ninguno.Next_Identity());
+            Guardar(122, 10, "Segundo", "2-2");
+            Assert.True(_nuevo.Next_Identity() > _siguiente);
         }
     }
 }

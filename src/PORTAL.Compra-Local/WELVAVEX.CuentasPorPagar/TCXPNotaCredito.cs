@@ -28,7 +28,11 @@ namespace WELVAVEX.CuentasPorPagar
                 TInsert oIns = new TInsert(_Transaccion.Conexion);
                 oIns.Table = "cxp_Notas";
 
-                oIns.Into("ID", new TValue(Next_Identity()));
+                long id = Next_Identity();
+                if (id == -1)
+                    return false;
+
+                oIns.Into("ID", new TValue(id));
                 oIns.Into("Empresa"    , new TValue(Cols.Empresa));
                 oIns.Into("Debito"     , new TValue(Cols.Debito));
                 oIns.Into("Num_Nota"   , new TValue(Cols.NumNota));
@@ -144,48 +148,40 @@ namespace WELVAVEX.CuentasPorPagar
                 if (oQry.Open())
                 {
                     if (oQry.RowCount > 0)
-                    {
                         id = oQry.Data.Rows[0].Field<int>("Valor");
 
-                        //Modificar el valor del contador
-                        TUpdate oUpd = new TUpdate(_Transaccion.Conexion);
-                        oUpd.Table = "cxp_Contadores";
-                        oUpd.SetValue("Valor", new TField(string.Format("Valor + 1 + case when {0} = 0 then 1 else 0 end", id)));
-                        oUpd.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
-                        oUpd.Where(new TField("Nombre"), OperadoresFiltros.Igual, new TValue("NOTA"));
+                    //Modificar el valor del contador
+                    TUpdate oUpd = new TUpdate(_Transaccion.Conexion);
+                    oUpd.Table = "cxp_Contadores";
+                    oUpd.SetValue("Valor", new TField(string.Format("Valor + 1 + case when {0} = 0 then 1 else 0 end", id)));
+                    oUpd.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
+                    oUpd.Where(new TField("Nombre"), OperadoresFiltros.Igual, new TValue("NOTA"));
 
-                        if (!oUpd.Execute())
-                        {
-                            Metodos.Save_Msg(this, oUpd.MSG_Error, "Modificar");
-                            MsgError = oUpd.MSG_Error;
-                            return -1;
-                        }
-
-                        if (oUpd.RowAfected == 0)
-                        {
-                            TInsert oIns = new TInsert(_Transaccion.Conexion);
-                            oIns.Table = "cxp_Contadores";
-                            oIns.Into("Empresa", new TValue(Cols.Empresa));
-                            oIns.Into("Nombre", new TValue("NOTA"));
-                            oIns.Into("Valor", new TValue(2));
-
-                            if (!oIns.Execute())
-                            {
-                                Metodos.Save_Msg(this, oIns.MSG_Error, "Guardar");
-                                MsgError = oIns.MSG_Error;
-                                return -1;
-                            }
-                        }
-
-                        Cols.ID = id;
-                        return (id == 0) ? 1 : id;
-                    }
-                    else
+                    if (!oUpd.Execute())
                     {
-                        Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = oQry.MSG_Error;
+                        Metodos.Save_Msg(this, oUpd.MSG_Error, "Modificar");
+                        MsgError = oUpd.MSG_Error;
                         return -1;
                     }
+
+                    if (oUpd.RowAfected == 0)
+                    {
+                        TInsert oIns = new TInsert(_Transaccion.Conexion);
+                        oIns.Table = "cxp_Contadores";
+                        oIns.Into("Empresa", new TValue(Cols.Empresa));
+                        oIns.Into("Nombre", new TValue("NOTA"));
+                        oIns.Into("Valor", new TValue(2));
+
+                        if (!oIns.Execute())
+                        {
+                            Metodos.Save_Msg(this, oIns.MSG_Error, "Guardar");
+                            MsgError = oIns.MSG_Error;
+                            return -1;
+                        }
+                    }
+
+                    Cols.ID = (id == 0) ? 1 : id;
+                    return Cols.ID;
                 }
                 else
                 {

@@ -283,6 +283,7 @@ namespace WELVAVEX.CuentasPorPagar
 
         private void Record_Load_List()
         {
+            ColsList.Clear();
             foreach (DataRow Row in _Data.Tables[0].Rows)
             {
                 TRegCXPCierres Reg = new TRegCXPCierres();
@@ -327,6 +328,7 @@ namespace WELVAVEX.CuentasPorPagar
 
                 if (Query.Execute())
                 {
+                    Clear();
                     Query.Data.TableName = "Consecutivo";
                     _Data.Tables.Add(Query.Data);
                     Result = Query.Data.Rows[0].Field<int>(0);

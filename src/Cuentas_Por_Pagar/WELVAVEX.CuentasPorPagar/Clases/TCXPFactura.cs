@@ -47,6 +47,7 @@ namespace WELVAVEX.CuentasPorPagar
                 Query.SetValue("Prov_Numero_Serie", new TValue(Cols.Serie));
                 Query.SetValue("Prov_Numero_Resolucion", new TValue(Cols.Resolucion));
                 Query.Where(new TField("ID"), TCondition.EQ, new TValue(Cols.ID));
+                Query.Where(new TField("Empresa"), TCondition.EQ, new TValue(Cols.Empresa));
 
                 if (!Query.Execute())
                 {
@@ -73,6 +74,7 @@ namespace WELVAVEX.CuentasPorPagar
                 TDelete Query = new TDelete(_Transaccion.Conexion);
                 Query.Table = "cxp_Facturas";
                 Query.Where(new TField("ID"), TCondition.EQ, new TValue(Cols.ID));
+                Query.Where(new TField("Empresa"), TCondition.EQ, new TValue(Cols.Empresa));
 
                 if (!Query.Execute())
                 {
@@ -112,6 +114,7 @@ namespace WELVAVEX.CuentasPorPagar
 
                 MyQuery.From(new TFrom("cxp_Facturas", "A", true));
                 MyQuery.Where(new TField("A", "ID"), TCondition.EQ, new TValue(Cols.ID));
+                MyQuery.Where(new TField("A", "Empresa"), TCondition.EQ, new TValue(Cols.Empresa));
 
                 if (MyQuery.Open())
                 {
@@ -155,7 +158,11 @@ namespace WELVAVEX.CuentasPorPagar
                 TInsert Query = new TInsert(_Transaccion.Conexion);
                 Query.Table = "cxp_Facturas";
 
-                Query.Into("ID", new TValue(Next_Identity()));
+                long Identity = Next_Identity();
+                if (Identity == -1)
+                    return false;
+
+                Query.Into("ID", new TValue(Identity));
                 Query.Into("Empresa", new TValue(Cols.Empresa));
                 Query.Into("Num_Factura", new TValue(Cols.NumFactura));
                 Query.Into("Proveedor", new TValue(Cols.Proveedor));
@@ -275,6 +282,7 @@ namespace WELVAVEX.CuentasPorPagar
 
         private void Record_Load_List()
         {
+            ColsList.Clear();
             foreach (DataRow Row in _Data.Tables[0].Rows)
             {
                 TRegCXPFactura Reg = new TRegCXPFactura();
@@ -326,50 +334,42 @@ namespace WELVAVEX.CuentasPorPagar
                 if (MyQuery.Open())
                 {
                     if (MyQuery.RowCount > 0)
-                    {
                         Result = MyQuery.Data.Rows[0].Field<int>("Valor");
 
-                        TUpdate Query = new TUpdate(_Transaccion.Conexion);
-                        Query.Table = "cxp_Contadores";
-                        Query.SetValue("Valor", new TField($"Valor + 1 + case when {Result} = 0 then 1 else 0 end"));
-                        Query.Where(new TField("Empresa"), TCondition.EQ, new TValue(Cols.Empresa));
-                        Query.Where(new TField("Nombre"), TCondition.EQ, new TValue("FACTURA"));
+                    TUpdate Query = new TUpdate(_Transaccion.Conexion);
+                    Query.Table = "cxp_Contadores";
+                    Query.SetValue("Valor", new TField($"Valor + 1 + case when {Result} = 0 then 1 else 0 end"));
+                    Query.Where(new TField("Empresa"), TCondition.EQ, new TValue(Cols.Empresa));
+                    Query.Where(new TField("Nombre"), TCondition.EQ, new TValue("FACTURA"));
 
-                        if (!Query.Execute())
-                        {
-                            Metodos.Save_Msg(this, Query.MSG_Error, "Modificar");
-                            this.MsgError = Query.MSG_Error;
-                            return -1;
-                        }
-                        else if(Query.RowAfected == 0)
-                        {
-                            TInsert Insert = new TInsert(_Transaccion.Conexion);
-                            Insert.Table = "cxp_Contadores";
-
-                            Insert.Into("Empresa", new TValue(Cols.Empresa));
-                            Insert.Into("Nombre", new TValue("FACTURA"));
-                            Insert.Into("Valor", new TValue(2));
-
-
-                            if (!Insert.Execute())
-                            {
-                                Metodos.Save_Msg(this, Insert.MSG_Error, "Guardar");
-                                this.MsgError = Insert.MSG_Error;
-                                return -1;
-                            }
-
-                        }
-
-                        Cols.ID = Result;
-
-                        return (Result == 0 ? 1 : Result);
-                    }
-                    else
+                    if (!Query.Execute())
                     {
-                        Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        this.MsgError = MyQuery.MSG_Error;
+                        Metodos.Save_Msg(this, Query.MSG_Error, "Modificar");
+                        this.MsgError = Query.MSG_Error;
                         return -1;
                     }
+                    else if(Query.RowAfected == 0)
+                    {
+                        TInsert Insert = new TInsert(_Transaccion.Conexion);
+                        Insert.Table = "cxp_Contadores";
+
+                        Insert.Into("Empresa", new TValue(Cols.Empresa));
+                        Insert.Into("Nombre", new TValue("FACTURA"));
+                        Insert.Into("Valor", new TValue(2));
+
+
+                        if (!Insert.Execute())
+                        {
+                            Metodos.Save_Msg(this, Insert.MSG_Error, "Guardar");
+                            this.MsgError = Insert.MSG_Error;
+                            return -1;
+                        }
+
+                    }
+
+                    Cols.ID = (Result == 0 ? 1 : Result);
+
+                    return Cols.ID;
                 }
                 else
                 {
