@@ -102,7 +102,6 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                TRegCXPProveedores Cols = new TRegCXPProveedores();
                 TQuery _Tabla = new TQuery(this._Transaccion.Conexion);
                 _Tabla.Selected(new TField("A", "ID"));
                 _Tabla.Selected(new TField("A", "Empresa"));
@@ -233,7 +232,6 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                List<TRegCXPProveedores> tAuxCols = new List<TRegCXPProveedores>();
                 TQuery _Tabla = new TQuery(this._Transaccion.Conexion);
                 _Tabla.Selected(new TField("A", "ID"));
                 _Tabla.Selected(new TField("A", "Empresa"));
@@ -376,7 +374,6 @@ namespace WELVAVEX.CuentasPorPagar
         public Int64 Next_Identity()
         {
             Int64 _identity_value = -1;
-            TRegCXPProveedores Cols = new TRegCXPProveedores();
             TQuery _Tabla = new TQuery(this._Transaccion.Conexion);
             _Tabla.Selected(new TMax(new TField("A", "Identidad"), "Maximo"));
             _Tabla.From(new TFrom("CXP_Proveedores", "A", true));

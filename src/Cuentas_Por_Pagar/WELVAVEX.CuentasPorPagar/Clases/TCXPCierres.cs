@@ -84,8 +84,6 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                TRegCXPCierres Reg = new TRegCXPCierres();
-
                 TQuery MyQuery = new TQuery(_Transaccion.Conexion);
                 MyQuery.Selected(new TField("A", "Empresa"));
                 MyQuery.Selected(new TField("A", "Fecha"));
@@ -172,8 +170,6 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                List<TRegCXPCierres> Rows = new List<TRegCXPCierres>();
-
                 TQuery MyQuery = new TQuery(_Transaccion.Conexion);
                 MyQuery.Selected(new TField("A", "Empresa"));
                 MyQuery.Selected(new TField("A", "Fecha"));
@@ -236,8 +232,6 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                TRegCXPCierres Reg = new TRegCXPCierres();
-
                 TQuery MyQuery = new TQuery(_Transaccion.Conexion);
                 MyQuery.Selected(new TMax(new TField("A", "fecha"), "fecha"));
 

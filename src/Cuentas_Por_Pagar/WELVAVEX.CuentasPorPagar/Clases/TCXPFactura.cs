@@ -96,8 +96,6 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                TRegCXPProveedores Reg = new TRegCXPProveedores();
-
                 TQuery MyQuery = new TQuery(_Transaccion.Conexion);
                 MyQuery.Selected(new TField("A", "ID"));
                 MyQuery.Selected(new TField("A", "Empresa"));
@@ -215,8 +213,6 @@ namespace WELVAVEX.CuentasPorPagar
         {
             try
             {
-                List<TRegCXPProveedores> Rows = new List<TRegCXPProveedores>();
-
                 TQuery MyQuery = new TQuery(_Transaccion.Conexion);
                 MyQuery.Selected(new TField("A", "ID"));
                 MyQuery.Selected(new TField("A", "Empresa"));
