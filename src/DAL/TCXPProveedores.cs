@@ -321,14 +321,12 @@ namespace WELVAVEX.CuentasPorPagar
             this.ColsList.Clear();
             foreach (DataRow row in this._Data.Tables[0].Rows)
             {
-                TRegCXPProveedores Cols = new TRegCXPProveedores();
-                Cols = Record_Col(row);
-                this.ColsList.Add(Cols);
+                TRegCXPProveedores Reg = Record_Col(row);
+                this.ColsList.Add(Reg);
             }
         }
         private void Record_Load()
         {
-            this.Cols = new TRegCXPProveedores();
             this.Cols = Record_Col(this._Data.Tables[0].Rows[0]);
         }
         private TRegCXPProveedores Record_Col(DataRow pItem)

@@ -280,8 +280,7 @@ namespace WELVAVEX.CuentasPorPagar
             ColsList.Clear();
             foreach (DataRow Row in _Data.Tables[0].Rows)
             {
-                TRegCXPCierres Reg = new TRegCXPCierres();
-                Reg = Record_Col(Row);
+                TRegCXPCierres Reg = Record_Col(Row);
 
                 ColsList.Add(Reg);
             }
@@ -289,7 +288,6 @@ namespace WELVAVEX.CuentasPorPagar
 
         private void Record_Load()
         {
-            Cols = new TRegCXPCierres();
             Cols = Record_Col(_Data.Tables[0].Rows[0]);
         }
 

@@ -281,8 +281,7 @@ namespace WELVAVEX.CuentasPorPagar
             ColsList.Clear();
             foreach (DataRow Row in _Data.Tables[0].Rows)
             {
-                TRegCXPFactura Reg = new TRegCXPFactura();
-                Reg = Record_Col(Row);
+                TRegCXPFactura Reg = Record_Col(Row);
 
                 ColsList.Add(Reg);
             }
@@ -290,7 +289,6 @@ namespace WELVAVEX.CuentasPorPagar
 
         private void Record_Load()
         {
-            Cols = new TRegCXPFactura();
             Cols = Record_Col(_Data.Tables[0].Rows[0]);
         }
 
