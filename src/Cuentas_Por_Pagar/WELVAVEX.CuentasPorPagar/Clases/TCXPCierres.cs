@@ -38,7 +38,7 @@ namespace WELVAVEX.CuentasPorPagar
 
                 if (!Query.Execute())
                 {
-                    WELVAVEX.Mensajes.Metodos.Save_Msg(this, Query.MSG_Error, "Modificar");
+                    Metodos.Save_Msg(this, Query.MSG_Error, "Modificar");
                     this.MsgError = Query.MSG_Error;
                     Result = false;
                 }
@@ -66,7 +66,7 @@ namespace WELVAVEX.CuentasPorPagar
 
                 if (!Query.Execute())
                 {
-                    WELVAVEX.Mensajes.Metodos.Save_Msg(this, Query.MSG_Error, "Eliminar");
+                    Metodos.Save_Msg(this, Query.MSG_Error, "Eliminar");
                     this.MsgError = Query.MSG_Error;
                     Result = false;
                 }
@@ -187,7 +187,7 @@ namespace WELVAVEX.CuentasPorPagar
 
                 if (pParam.Fecha != new DateTime(1900, 1, 1))
                 {
-                    MyQuery.Where(new TField("A", "Fecha"), TCondition.EQ, new TValue(string.Format($"{pParam.Fecha:yyyyMMdd}")));
+                    MyQuery.Where(new TField("A", "Fecha"), TCondition.EQ, new TValue($"{pParam.Fecha:yyyyMMdd}"));
                 }
 
                 if (pParam.Tipo != null && pParam.Tipo != "")
